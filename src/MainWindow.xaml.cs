@@ -298,6 +298,14 @@ namespace PokemonTTRPG
         }
 
         private void InfoBtn_Click(object sender, RoutedEventArgs e) {
+            ShowOkMessageBox("Damage Base: the move's damage base, 1 to 28.\n"
+                + "Effectiveness: the type effectiveness as a multiplier, e.g. 2, 0.5 or 0 (see Effectiveness).\n"
+                + "Special Attack: the move uses Sp. Attack against Sp. Defense instead of Attack against Defense.\n"
+                + "STAB: same type attack bonus, +2 damage base.\n"
+                + "Critical: rolls the damage dice and adds the bonus twice.\n\n"
+                + "Roll shows the damage; Apply Damage then subtracts it from the defending Pokemon's HP.\n"
+                + "The buttons 1 to 6 choose a team slot on each side, and Swap swaps the two teams.\n"
+                + "Both teams are saved when the window closes.", "Info");
         }
 
         private void ClearAttackingBtn_Click(object sender, RoutedEventArgs e) {
