@@ -123,6 +123,18 @@ namespace PokemonTTRPG
         }
 
         /// <summary>
+        /// False when a stat field holds text that is not a number; an empty field is a stat
+        /// without a value.
+        /// </summary>
+        public bool AreStatsValid(params TextBox[] statBoxes) {
+            foreach (TextBox statBox in statBoxes) {
+                if (!string.IsNullOrWhiteSpace(statBox.Text) && !int.TryParse(statBox.Text, out _))
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
         /// Runs off the UI thread. The version check is only started when Git is present; otherwise
         /// the user may open the download page.
         /// </summary>
@@ -318,8 +330,13 @@ namespace PokemonTTRPG
 
         private void ApplyAttackDamageBtn_Click(object sender, RoutedEventArgs e) {
             // Current panel text is written into the selected slot before damage is applied, so
-            // manual HP edits count.
-            SelectedDefendingPokemon = (Pokemon)GetDefendingPokemonFromText();
+            // manual HP edits count. Text that cannot be read leaves the slot as stored.
+            Pokemon? defender = GetDefendingPokemonFromText();
+            if (defender == null) {
+                ShowOkMessageBox("A major error occurred while parsing Pokemon data. Please verify all fields and try again.", "Error");
+                return;
+            }
+            SelectedDefendingPokemon = defender;
             if (SelectedDefendingPokemon.Health != null) {
                 SelectedDefendingPokemon.Health -= LastAttackDamage;
 
@@ -367,10 +384,12 @@ namespace PokemonTTRPG
         }
 
         /// <summary>
-        /// Empty or non-numeric fields become null stats instead of failing; the name is taken as
-        /// typed.
+        /// Empty fields become null stats and the name is taken as typed; a non-numeric stat gives
+        /// null.
         /// </summary>
-        public Pokemon GetAttackingPokemonFromText() {
+        public Pokemon? GetAttackingPokemonFromText() {
+            if (!AreStatsValid(AP_HP, AP_Speed, AP_Attack, AP_SpAttack, AP_Defense, AP_SpDefense))
+                return null;
             return new Pokemon(AP_Name.Text,
                 (int?)(int.TryParse(AP_HP.Text, out int result) ? result : null),
                 (int?)(int.TryParse(AP_Speed.Text, out result) ? result : null),
@@ -434,9 +453,12 @@ namespace PokemonTTRPG
         }
 
         /// <summary>
-        /// Empty or non-numeric fields become null stats; the name is taken as typed.
+        /// Empty fields become null stats and the name is taken as typed; a non-numeric stat gives
+        /// null.
         /// </summary>
-        public Pokemon GetDefendingPokemonFromText() {
+        public Pokemon? GetDefendingPokemonFromText() {
+            if (!AreStatsValid(DP_HP, DP_Speed, DP_Attack, DP_SpAttack, DP_Defense, DP_SpDefense))
+                return null;
             return new Pokemon(DP_Name.Text,
                 (int?)(int.TryParse(DP_HP.Text, out int result) ? result : null),
                 (int?)(int.TryParse(DP_Speed.Text, out result) ? result : null),
