@@ -302,6 +302,14 @@ namespace PokemonTTRPG
 
                 SetAttackingPokemonText(SelectedAttackingPokemon);
                 SetDefendingPokemonText(SelectedDefendingPokemon);
+
+                // The highlights follow the swapped indices.
+                ResetButtonBackgrounds(true);
+                ResetButtonBackgrounds(false);
+                foreach (PokemonButton button in FindVisualChildren<PokemonButton>(this)) {
+                    if (button.Id == SelectedAttackingPokemonIndex + 1 || button.Id == SelectedDefendingPokemonIndex + 7)
+                        button.Background = GetHexColor("#c30928");
+                }
             }
         }
 
