@@ -399,12 +399,12 @@ namespace PokemonTTRPG
             if (!AreStatsValid(AP_HP, AP_Speed, AP_Attack, AP_SpAttack, AP_Defense, AP_SpDefense))
                 return null;
             return new Pokemon(AP_Name.Text,
-                (int?)(int.TryParse(AP_HP.Text, out int result) ? result : null),
-                (int?)(int.TryParse(AP_Speed.Text, out result) ? result : null),
-                (int?)(int.TryParse(AP_Attack.Text, out result) ? result : null),
-                (int?)(int.TryParse(AP_SpAttack.Text, out result) ? result : null),
-                (int?)(int.TryParse(AP_Defense.Text, out result) ? result : null),
-                (int?)(int.TryParse(AP_SpDefense.Text, out result) ? result : null));
+                int.TryParse(AP_HP.Text, out int result) ? result : null,
+                int.TryParse(AP_Speed.Text, out result) ? result : null,
+                int.TryParse(AP_Attack.Text, out result) ? result : null,
+                int.TryParse(AP_SpAttack.Text, out result) ? result : null,
+                int.TryParse(AP_Defense.Text, out result) ? result : null,
+                int.TryParse(AP_SpDefense.Text, out result) ? result : null);
         }
 
         /// <summary>
@@ -468,12 +468,12 @@ namespace PokemonTTRPG
             if (!AreStatsValid(DP_HP, DP_Speed, DP_Attack, DP_SpAttack, DP_Defense, DP_SpDefense))
                 return null;
             return new Pokemon(DP_Name.Text,
-                (int?)(int.TryParse(DP_HP.Text, out int result) ? result : null),
-                (int?)(int.TryParse(DP_Speed.Text, out result) ? result : null),
-                (int?)(int.TryParse(DP_Attack.Text, out result) ? result : null),
-                (int?)(int.TryParse(DP_SpAttack.Text, out result) ? result : null),
-                (int?)(int.TryParse(DP_Defense.Text, out result) ? result : null),
-                (int?)(int.TryParse(DP_SpDefense.Text, out result) ? result : null));
+                int.TryParse(DP_HP.Text, out int result) ? result : null,
+                int.TryParse(DP_Speed.Text, out result) ? result : null,
+                int.TryParse(DP_Attack.Text, out result) ? result : null,
+                int.TryParse(DP_SpAttack.Text, out result) ? result : null,
+                int.TryParse(DP_Defense.Text, out result) ? result : null,
+                int.TryParse(DP_SpDefense.Text, out result) ? result : null);
         }
 
         /// <summary>
